@@ -212,10 +212,10 @@ public class GameLogic : MonoBehaviour
 				currentColumn.Insert(0, bead);
 
 				Bead beadObj = bead.GetComponent<Bead>();
-				// Only row 0 starts as Skeleton. MoveColumnDown turns the new bottom marble Normal
-				// once the one below it is removed. Values are drawn from 1..6 (the upper bound is
-				// exclusive), and about 20% of marbles are multipliers.
-				beadObj.SetUp(this, GetPosition(row, column), Random.Range (1, 7), column, row == 0 ? Bead.BeadType.Skeleton : Bead.BeadType.Normal, Random.Range (0, 100) < multiplierThreshold, beadSize);
+				// Only row 0 starts as Normal, the rows above it as Skeleton. MoveColumnDown turns the
+				// new bottom marble Normal once the one below it is removed. Values are drawn from 1..6
+				// (the upper bound is exclusive), and about 20% of marbles are multipliers.
+				beadObj.SetUp(this, GetPosition(row, column), Random.Range (1, 7), column, row == 0 ? Bead.BeadType.Normal : Bead.BeadType.Skeleton, Random.Range (0, 100) < multiplierThreshold, beadSize);
 			}
 
 			// Exactly one marble per column becomes a 7. Index 0 is never picked, so the bottom
