@@ -43,11 +43,6 @@ namespace UnityEngine {
 			return parameters.TryGetValue(name, out value) && (bool)value;
 		}
 
-		public int GetInteger(string name) {
-			object value;
-			return parameters.TryGetValue(name, out value) ? (int)value : 0;
-		}
-
 		private void Set(string name, object value, int number) {
 			object old;
 			parameters.TryGetValue(name, out old);
