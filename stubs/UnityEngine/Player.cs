@@ -64,8 +64,9 @@ namespace UnityEngine {
 					screen.Append(" [button]");
 				if (component is UI.Text text)
 					screen.Append(" \"").Append(text.text).Append('"');
-				if (component is Animator animator && animator.Describe() != "")
-					screen.Append(" {").Append(animator.Describe()).Append('}');
+				string parameters = component is Animator animator ? animator.Describe() : "";
+				if (parameters != "")
+					screen.Append(" {").Append(parameters).Append('}');
 				if (component is AudioSource source && source.isPlaying)
 					screen.Append(" ~ ").Append(source.clip.name).Append(source.mute ? " (muted)" : "");
 			}
