@@ -249,6 +249,7 @@ public class GameLogic : MonoBehaviour
 			Totem[] totemList = totems.GetComponentsInChildren<Totem>();
 			totemList[column].Drop();
 			settings.PlaySound(GlobalSettings.SoundType.Totem);
+			needsAnimation[column] = false;
 		}
 		else {
 			settings.PlaySound(GlobalSettings.SoundType.Rolling);
@@ -569,7 +570,8 @@ public class GameLogic : MonoBehaviour
 
 				float delta1 = hintTextPosition.offsetMax.y - size2.y/2;
 				float delta2 = - delta1 + hint.GetYPosition() - 169.0f - 161.1f;
-				tutorialStopPositions.Add(new Vector2(hintCanvasPosition.offsetMax.x - size1.x/2, delta2));
+				if (tutorialStopPositions.Count == 0)
+					tutorialStopPositions.Add(new Vector2(hintCanvasPosition.offsetMax.x - size1.x/2, delta2));
 
 				hint.ShowHint();
 				return false;
@@ -796,10 +798,10 @@ public class GameLogic : MonoBehaviour
 			minSep = 107.0f;
 			maxSep = 92.0f;
 		}
-		else if (ratio > 75.0f && ratio <= 56.0f) {
-			contTransition = GetInterpolationStep(75.0f, 56.0f, ratio);
-			minSep = 92.0f;
-			maxSep = 142.0f;
+		else if (ratio > 62.0f && ratio < 66.0f) {
+			contTransition = GetInterpolationStep(62.0f, 66.0f, ratio);
+			minSep = 120.0f;
+			maxSep = 107.0f;
 		}
 		else if (ratio > 56.0f && ratio <= 62.0f) {
 			contTransition = GetInterpolationStep(56.0f, 62.0f, ratio);

@@ -79,10 +79,10 @@ public class Shuffle : MonoBehaviour {
 			start = 120;
 			end = 165;
 		}
-		else if (ratio > ASPECT_RATIO_3_4 && ratio <= ASPECT_RATIO_9_16) {
-			step = GetInterpolationStep(ASPECT_RATIO_3_4, ASPECT_RATIO_9_16, ratio);
-			start = 165;
-			end = -65;
+		else if (ratio > ASPECT_RATIO_10_16 && ratio < ASPECT_RATIO_2_3) {
+			step = GetInterpolationStep(ASPECT_RATIO_10_16, ASPECT_RATIO_2_3, ratio);
+			start = 60;
+			end = 120;
 		}
 		else if (ratio > ASPECT_RATIO_9_16 && ratio <= ASPECT_RATIO_10_16) {
 			step = GetInterpolationStep(ASPECT_RATIO_9_16, ASPECT_RATIO_10_16, ratio);

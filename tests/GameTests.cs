@@ -294,6 +294,12 @@ public class GameTests {
 		Player.Run(3.1f);
 		Assert.Equal("Shuffle the dragon's marbles", text.text);
 		Assert.True(logic.shuffles[0].GetComponent<Animator>().GetBool("ShowHint"));
+
+		// A canvas between 10:16 and 2:3 places the shuffle buttons between their heights at those ratios.
+		RectTransform canvas = logic.GetComponentInParent<Canvas>().GetComponent<RectTransform>();
+		canvas.offsetMin = new Vector2(0, 0);
+		canvas.offsetMax = new Vector2(640, 1000);
+		Assert.Equal(90f, logic.shuffles[0].GetYPosition());
 	}
 
 	[Fact]
@@ -332,12 +338,12 @@ public class GameTests {
 	[Fact]
 	public void RoundEndsWonWithTheTimeBonusOrWithNoMovesOnceTheShufflesAreUsed() {
 		GameLogic logic = StartRound();
+		// Each column is emptied while it still slides from the match before.
 		for (int i = 0; i < 10; i++) {
 			Match(Bottom(0), Bottom(1));
 			Match(Bottom(2), Bottom(3));
 			if (i < 9)
 				Match(Bottom(4));
-			Player.Run(0.2f);
 		}
 		Bead last = Bottom(4);
 		last.Value = 7;
