@@ -793,18 +793,18 @@ public class GameLogic : MonoBehaviour
 		float contTransition = 1.0f;
 		float minSep = 92.0f;
 		float maxSep = 142.0f;
-		if (ratio >= 66.0f && ratio <= 75.0) {
-			contTransition = GetInterpolationStep(66.0f, 75.0f, ratio);
+		if (ratio >= Shuffle.ASPECT_RATIO_2_3 && ratio <= Shuffle.ASPECT_RATIO_3_4) {
+			contTransition = GetInterpolationStep(Shuffle.ASPECT_RATIO_2_3, Shuffle.ASPECT_RATIO_3_4, ratio);
 			minSep = 107.0f;
 			maxSep = 92.0f;
 		}
-		else if (ratio > 62.0f && ratio < 66.0f) {
-			contTransition = GetInterpolationStep(62.0f, 66.0f, ratio);
+		else if (ratio > Shuffle.ASPECT_RATIO_10_16 && ratio < Shuffle.ASPECT_RATIO_2_3) {
+			contTransition = GetInterpolationStep(Shuffle.ASPECT_RATIO_10_16, Shuffle.ASPECT_RATIO_2_3, ratio);
 			minSep = 120.0f;
 			maxSep = 107.0f;
 		}
-		else if (ratio > 56.0f && ratio <= 62.0f) {
-			contTransition = GetInterpolationStep(56.0f, 62.0f, ratio);
+		else if (ratio > Shuffle.ASPECT_RATIO_9_16 && ratio <= Shuffle.ASPECT_RATIO_10_16) {
+			contTransition = GetInterpolationStep(Shuffle.ASPECT_RATIO_9_16, Shuffle.ASPECT_RATIO_10_16, ratio);
 			minSep = 142.0f;
 			maxSep = 120.0f;
 		}
