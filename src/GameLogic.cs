@@ -221,8 +221,8 @@ public class GameLogic : MonoBehaviour
 			// Exactly one marble per column becomes a 7. Index 0 is never picked, so the bottom
 			// marble is never a 7 at the start.
 			int sevenIndex = Random.Range(1, currentColumn.Count);
-			Bead topBead = currentColumn[sevenIndex].GetComponent<Bead>();
-			topBead.Value = 7;
+			Bead sevenBead = currentColumn[sevenIndex].GetComponent<Bead>();
+			sevenBead.Value = 7;
 		}
 	}
 
@@ -276,9 +276,9 @@ public class GameLogic : MonoBehaviour
 		// + 1]. The outer edge positions act as spawn points.
 		hints[hintColumn] = GetHintBead(hintColumn, hintPositions[hintColumn + 1 - moveDirection]);
 
-		Bead bead1 = hints[column].GetComponent<Bead>();
-		bead1.UpdateColumn(column);
-		bead1.UpdateType(Bead.BeadType.Hint);
+		Bead hintBead = hints[column].GetComponent<Bead>();
+		hintBead.UpdateColumn(column);
+		hintBead.UpdateType(Bead.BeadType.Hint);
 
 		hintsAnimation[column] = moveDirection;
 		hintsAnimationParams[column] = Time.time;
@@ -380,8 +380,8 @@ public class GameLogic : MonoBehaviour
 	public IEnumerator ShufflePostAnimation()
 	{
 		yield return new WaitForSeconds(0.3f);
-		Bead[] allHints = gameObject.GetComponentsInChildren<Bead>();
-		foreach (Bead hint in allHints) {
+		Bead[] allBeads = gameObject.GetComponentsInChildren<Bead>();
+		foreach (Bead hint in allBeads) {
 			if (hint.Type == Bead.BeadType.Hint || hint.Type == Bead.BeadType.HintBackground) {
 				Destroy(hint.gameObject);
 			}
@@ -441,8 +441,8 @@ public class GameLogic : MonoBehaviour
 			float t = Mathf.Clamp01(GetInterpolationStep(hintsAnimationParams[c], hintsAnimationParams[c] + 0.2f, Time.time));
 			float ratio = GetSmoothedInterpolationStep(t);
 
-			Bead bead1 = hints[c].GetComponent<Bead>();
-			bead1.UpdatePosition(Vector2.Lerp(start, finish, ratio), beadSize);
+			Bead hintBead = hints[c].GetComponent<Bead>();
+			hintBead.UpdatePosition(Vector2.Lerp(start, finish, ratio), beadSize);
 
 			if (ratio >= 1.0f) {
 				hintsAnimation[c] = 0;
@@ -486,22 +486,22 @@ public class GameLogic : MonoBehaviour
 
 	public void SpawnScore(Bead bead, int score, bool isSeven)
 	{
-		GameObject gos = (GameObject)Instantiate(scoreSeed);
-		gos.transform.parent = transform;
-		gos.transform.localScale = Vector3.one;
+		GameObject scoreObject = (GameObject)Instantiate(scoreSeed);
+		scoreObject.transform.parent = transform;
+		scoreObject.transform.localScale = Vector3.one;
 
-		Text txt = gos.GetComponentInChildren<Text>();
+		Text txt = scoreObject.GetComponentInChildren<Text>();
 		txt.text = "+" + score;
 
 		int column = bead.Column;
 		float row = bead.Type == Bead.BeadType.Normal ? rowsPositions[0] : hintPositions[column + 1].y;
 		float x = bead.Type == Bead.BeadType.Normal ? columnsPositions[column] : hintPositions[column + 1].x;
 
-		RectTransform rt = gos.GetComponent<RectTransform>();
+		RectTransform rt = scoreObject.GetComponent<RectTransform>();
 		rt.offsetMin = new Vector2(x - beadSize.x / 2, row - beadSize.y / 2);
 		rt.offsetMax = new Vector2(x + beadSize.x / 2, row + beadSize.y / 2);
 
-		Animator anim = gos.GetComponentInChildren<Animator>();
+		Animator anim = scoreObject.GetComponentInChildren<Animator>();
 		anim.SetBool("Start", true);
 
 		settings.PlaySound(GlobalSettings.SoundType.Score);
@@ -558,22 +558,22 @@ public class GameLogic : MonoBehaviour
 		// With no match from columns or side slots, the game only continues while some shuffle
 		// button is still visible. Once every shuffle is used up, this returns true and the game
 		// ends with "No moves".
-		foreach (Shuffle hint in shuffles) {
-			if (hint.IsVisible) {
+		foreach (Shuffle shuffle in shuffles) {
+			if (shuffle.IsVisible) {
 				hintType = HintType.ShuffleMove;
 
-				RectTransform hintCanvasPosition = hint.gameObject.GetComponent<RectTransform>();
-				Vector2 size1 = hintCanvasPosition.offsetMax - hintCanvasPosition.offsetMin;
+				RectTransform shuffleRect = shuffle.gameObject.GetComponent<RectTransform>();
+				Vector2 shuffleSize = shuffleRect.offsetMax - shuffleRect.offsetMin;
 
 				RectTransform hintTextPosition = hintText.GetComponent<RectTransform>();
-				Vector2 size2 = hintTextPosition.offsetMax - hintTextPosition.offsetMin;
+				Vector2 hintTextSize = hintTextPosition.offsetMax - hintTextPosition.offsetMin;
 
-				float delta1 = hintTextPosition.offsetMax.y - size2.y/2;
-				float delta2 = - delta1 + hint.GetYPosition() - 169.0f - 161.1f;
+				float hintTextCentreY = hintTextPosition.offsetMax.y - hintTextSize.y/2;
+				float stopY = - hintTextCentreY + shuffle.GetYPosition() - 169.0f - 161.1f;
 				if (tutorialStopPositions.Count == 0)
-					tutorialStopPositions.Add(new Vector2(hintCanvasPosition.offsetMax.x - size1.x/2, delta2));
+					tutorialStopPositions.Add(new Vector2(shuffleRect.offsetMax.x - shuffleSize.x/2, stopY));
 
-				hint.ShowHint();
+				shuffle.ShowHint();
 				return false;
 			}
 		}
@@ -616,13 +616,13 @@ public class GameLogic : MonoBehaviour
 		}
 
 		RectTransform hintTextPosition = hintText.GetComponent<RectTransform>();
-		Vector2 size2 = hintTextPosition.offsetMax - hintTextPosition.offsetMin;
-		float delta1 = hintTextPosition.offsetMax.y - size2.y/2;
+		Vector2 hintTextSize = hintTextPosition.offsetMax - hintTextPosition.offsetMin;
+		float hintTextCentreY = hintTextPosition.offsetMax.y - hintTextSize.y/2;
 
 		Canvas canvas = GetComponentInParent<Canvas>();
 		RectTransform canvasRect = canvas.GetComponent<RectTransform>();
 		Vector2 canvasSize = canvasRect.offsetMax - canvasRect.offsetMin;
-		float screenPosition = -(canvasSize.y/2 + delta1);
+		float screenPosition = -(canvasSize.y/2 + hintTextCentreY);
 		float difference = canvasSize.y / 2 - 1365.0f;
 
 		foreach (KeyValuePair<int, int> keyValue in solutions[solutionIndex]) {
@@ -745,9 +745,9 @@ public class GameLogic : MonoBehaviour
 		Vector2 point = Vector2.Lerp(start, finish, ratio);
 
 		Image image = hintText.GetComponentsInChildren<Image>()[1];
-		RectTransform image2 = image.gameObject.GetComponent<RectTransform>();
-		image2.offsetMax = new Vector2(point.x + 192, point.y + 64);
-		image2.offsetMin = new Vector2(image2.offsetMax.x - 256, image2.offsetMax.y - 256);
+		RectTransform imageRect = image.gameObject.GetComponent<RectTransform>();
+		imageRect.offsetMax = new Vector2(point.x + 192, point.y + 64);
+		imageRect.offsetMin = new Vector2(imageRect.offsetMax.x - 256, imageRect.offsetMax.y - 256);
 
 		if (ratio >= 1.0f) {
 			Animator anim = image.GetComponent<Animator>();
