@@ -95,11 +95,11 @@ public class GlobalSettings : MonoBehaviour {
 			// Levels are clamped to 0..10 and mapped linearly onto 3..30 seconds. Level 4 gives 3
 			// + 27*0.4 = 13.8 s, and anything above 10 stays at 30. LevelsPlayed itself is stored
 			// unclamped.
-			float tmp = Mathf.Clamp( value, 0, MaxLevelTutorial ) / (float)MaxLevelTutorial;
-			float timer = Mathf.Lerp( (float)MinTimeTutorial,
-			                   		 (float)MaxTimeTutorial,  
-			                   		 tmp );
-			PlayerPrefs.SetFloat("TutorialTime", timer);
+			float levelFraction = Mathf.Clamp( value, 0, MaxLevelTutorial ) / (float)MaxLevelTutorial;
+			float waitTime = Mathf.Lerp( MinTimeTutorial,
+			                   		 MaxTimeTutorial,  
+			                   		 levelFraction );
+			PlayerPrefs.SetFloat("TutorialTime", waitTime);
 			PlayerPrefs.SetInt("LevelsPlayed", value);
 			PlayerPrefs.Save ();
 		}
@@ -159,13 +159,13 @@ public class GlobalSettings : MonoBehaviour {
 		if(Sound==false || seedSound==null) 
 			return;
 
-		int tmp = (int)sound;
+		int clipIndex = (int)sound;
 		// Clips are indexed by SoundType order. A short array or an empty slot just plays nothing.
-		if(tmp>=clips.Length || clips[tmp]==null)
+		if(clipIndex>=clips.Length || clips[clipIndex]==null)
 			return;
 		// Each effect gets its own copy, which destroys itself once the clip ends.
 		GameObject s = Instantiate(seedSound) as GameObject;
 		s.transform.parent = transform;
-		s.GetComponent<Sound>().Play(clips[tmp]);
+		s.GetComponent<Sound>().Play(clips[clipIndex]);
 	}
 }
