@@ -10,8 +10,7 @@ public class Loader : MonoBehaviour {
 
 	IEnumerator LoadMainMenu () {
 		// The coroutine ends when the scene finishes loading.
-		AsyncOperation async = Application.LoadLevelAsync("MainMenu");
-		yield return async;
+		yield return Application.LoadLevelAsync("MainMenu");
 	}
 
 	public void StartLoading () {
